@@ -28,6 +28,7 @@ namespace RideSharing_Management.Pages.Reports;
 
 [Authorize]
 [Route("/reports")]
+[Route("/")]
 public class Reports : ComponentBase
 {
     public SfPager Page { get; set; }
@@ -67,9 +68,8 @@ public class Reports : ComponentBase
         var c = await tripsFacade.GetAllTripsForSmallReport(tripsSmallReportQuery);
 
         // The second argument is the total item count the Virtualize component uses to size its
-        // scroll area, but PageSize from the metadata is passed, so the scrollable length follows
-        // the page size rather than the number of matching trips.
-        return new ItemsProviderResult<TripReportDto>(c.Items, c.MetaData.PageSize);
+        // scroll area: the number of matching trips.
+        return new ItemsProviderResult<TripReportDto>(c.Items, c.MetaData.TotalCount);
     }
 
     private void ToggleFilter()
@@ -224,6 +224,7 @@ public class Reports : ComponentBase
         set
         {
             _difference = value;
+            tripQueryParameters.Difference = value;
             GetDataFromServer();
         }
     }
@@ -398,7 +399,7 @@ public class Reports : ComponentBase
         tripsSmallReportQuery.driverId = tripQueryParameters.DriverId;
         tripsSmallReportQuery.passengerId = tripQueryParameters.PassengerId;
         tripsSmallReportQuery.tripTimeStampFrom = tripQueryParameters.TripTimeStampFrom;
-        tripsSmallReportQuery.tripTimeStampFrom = tripQueryParameters.TripTimeStampFrom;
+        tripsSmallReportQuery.tripTimeStampTo = tripQueryParameters.TripTimeStampTo;
         tripsSmallReportQuery.TripStatus = tripQueryParameters.TripStatus;
         tripsSmallReportQuery.TripType = tripQueryParameters.TripType;
         tripsSmallReportQuery.OfficeId = tripQueryParameters.OfficeId;

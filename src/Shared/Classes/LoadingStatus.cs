@@ -1,0 +1,8 @@
+namespace RideSharing_Management.Shared.Classes;
+
+public enum LoadingStatus
+{
+    Loading,
+    Successful,
+    Error
+}
