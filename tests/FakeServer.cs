@@ -27,7 +27,8 @@ public class FakeServer : HttpMessageHandler
     protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
     {
         var path = request.RequestUri.AbsolutePath;
-        Requests.Add((path, JsonDocument.Parse(await request.Content.ReadAsStringAsync(cancellationToken)).RootElement));
+        var query = JsonDocument.Parse(await request.Content.ReadAsStringAsync(cancellationToken)).RootElement;
+        Requests.Add((path, query));
         if (Fails)
             return new HttpResponseMessage(HttpStatusCode.InternalServerError);
         object answer = path switch
@@ -36,8 +37,8 @@ public class FakeServer : HttpMessageHandler
             "/api/users" => new[] { Driver },
             "/api/trips/small-report" => new PagingResponse<TripReportDto>
             {
-                Items = Enumerable.Repeat(Trips[0], TotalCount).Skip(Query(path).GetProperty("startIndex").GetInt32())
-                    .Take(Query(path).GetProperty("count").GetInt32()).ToList(),
+                Items = Enumerable.Repeat(Trips[0], TotalCount).Skip(query.GetProperty("startIndex").GetInt32())
+                    .Take(query.GetProperty("count").GetInt32()).ToList(),
                 MetaData = new MetaData { PageSize = 10, TotalCount = TotalCount }
             },
             _ => new PagingResponse<TripReportDto>

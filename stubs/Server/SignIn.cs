@@ -21,19 +21,23 @@ static class SignIn
 
     public static void MapSignIn(this WebApplication app)
     {
-        app.MapGet("/.well-known/openid-configuration", (HttpRequest request) => new Dictionary<string, object>
+        app.MapGet("/.well-known/openid-configuration", (HttpRequest request) =>
         {
-            ["issuer"] = Issuer(request),
-            ["authorization_endpoint"] = Issuer(request) + "/connect/authorize",
-            ["token_endpoint"] = Issuer(request) + "/connect/token",
-            ["userinfo_endpoint"] = Issuer(request) + "/connect/userinfo",
-            ["end_session_endpoint"] = Issuer(request) + "/connect/endsession",
-            ["jwks_uri"] = Issuer(request) + "/jwks",
-            ["response_types_supported"] = new[] { "code" },
-            ["subject_types_supported"] = new[] { "public" },
-            ["id_token_signing_alg_values_supported"] = new[] { "RS256" },
-            ["code_challenge_methods_supported"] = new[] { "S256" },
-            ["scopes_supported"] = new[] { "openid", "profile" }
+            var issuer = Issuer(request);
+            return new Dictionary<string, object>
+            {
+                ["issuer"] = issuer,
+                ["authorization_endpoint"] = issuer + "/connect/authorize",
+                ["token_endpoint"] = issuer + "/connect/token",
+                ["userinfo_endpoint"] = issuer + "/connect/userinfo",
+                ["end_session_endpoint"] = issuer + "/connect/endsession",
+                ["jwks_uri"] = issuer + "/jwks",
+                ["response_types_supported"] = new[] { "code" },
+                ["subject_types_supported"] = new[] { "public" },
+                ["id_token_signing_alg_values_supported"] = new[] { "RS256" },
+                ["code_challenge_methods_supported"] = new[] { "S256" },
+                ["scopes_supported"] = new[] { "openid", "profile" }
+            };
         });
         app.MapGet("/jwks", () =>
         {
