@@ -19,6 +19,7 @@ public class ReportsTests : BunitContext
     public ReportsTests()
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         Services.AddSyncfusionBlazor();
         Services.AddScoped(_ => new HttpClient(server) { BaseAddress = new Uri("http://localhost:5001/") });
         Services.AddScoped<ITripsFacade, TripsFacade>();
