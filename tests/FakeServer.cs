@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
@@ -15,7 +16,7 @@ public class FakeServer : HttpMessageHandler
     public static readonly OfficeDto Office = new() { OfficeId = Guid.NewGuid(), OfficeName = "تهران" };
     public static readonly UserDto Driver = new() { UserId = Guid.NewGuid(), FullName = "علی رضایی" };
 
-    public List<(string Path, JsonElement Query)> Requests { get; } = new();
+    public ConcurrentQueue<(string Path, JsonElement Query)> Requests { get; } = new();
     public bool Fails { get; set; }
     public int TotalCount { get; set; } = 25;
     public List<TripReportDto> Trips { get; } = new[] { 100, 300, 500 }
@@ -28,7 +29,7 @@ public class FakeServer : HttpMessageHandler
     {
         var path = request.RequestUri.AbsolutePath;
         var query = JsonDocument.Parse(await request.Content.ReadAsStringAsync(cancellationToken)).RootElement;
-        Requests.Add((path, query));
+        Requests.Enqueue((path, query));
         if (Fails)
             return new HttpResponseMessage(HttpStatusCode.InternalServerError);
         object answer = path switch
