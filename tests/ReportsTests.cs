@@ -119,5 +119,8 @@ public class ReportsTests : BunitContext
         Assert.Equal("2023-08-01T00:00:00", server.Query("/api/trips/small-report").GetProperty("tripTimeStampFrom").GetString());
         page.WaitForAssertion(() => Assert.Equal(25, page.FindAll(".SmallCardPage .card").Count));
         Assert.Empty(page.FindAll(".e-dialog"));
+        // Closing the dialog reloads the page with the filters its fields still show.
+        page.WaitForAssertion(() => Assert.Equal(4, server.Requests.Count(r => r.Path == "/api/trips/report")));
+        Assert.Equal("2023-08-08T00:00:00", Report.GetProperty("tripTimeStampTo").GetString());
     }
 }

@@ -77,6 +77,7 @@ public class Reports : ComponentBase
         collapseFilter = !collapseFilter;
     }
     LoadingStatus loadingStatus;
+    int latestLoad;
 
     protected override async Task OnInitializedAsync()
     {
@@ -87,18 +88,24 @@ public class Reports : ComponentBase
     }
     private async Task GetDataFromServer()
     {
+        // Reloads can overlap (the filter setters do not await them): only the latest one's result shows.
+        var load = ++latestLoad;
         loadingStatus = LoadingStatus.Loading;
         StateHasChanged();
         try
         {
 
             var response = await tripsFacade.GetAllTripsForReport(tripQueryParameters);
+            if (load != latestLoad)
+                return;
             trips = response.Items;
             metaData = response.MetaData;
             loadingStatus = LoadingStatus.Successful;
         }
         catch (Exception e)
         {
+            if (load != latestLoad)
+                return;
             loadingStatus = LoadingStatus.Error;
         }
         StateHasChanged();
@@ -109,12 +116,14 @@ public class Reports : ComponentBase
     }
     private async Task GetOffices()
     {
+        var tripsStatus = loadingStatus;
         loadingStatus = LoadingStatus.Loading;
         StateHasChanged();
         try
         {
             offices = await officesFacade.GetAllOffices(officeQueryParameters);
-            loadingStatus = LoadingStatus.Successful;
+            // The trips load first: keep their status, so a failed trip load keeps its reload button.
+            loadingStatus = tripsStatus;
         }
         catch (Exception e)
         {
@@ -408,9 +417,8 @@ public class Reports : ComponentBase
     }
     private async Task DialogClose(object args)
     {
-        // Closing the dialog discards every filter, including page size and page number, by
-        // replacing the query with a fresh one. The dialog input fields keep their shown values.
-        tripQueryParameters = new TripsReportQuery();
+        // Closing the dialog goes back to the first page and keeps the filters its fields show.
+        tripQueryParameters.PageNumber = 1;
         await GetDataFromServer();
 
         // GetDataFromServer already refreshes the virtualized list, so this is a second fetch of
