@@ -117,13 +117,16 @@ public class Reports : ComponentBase
     private async Task GetOffices()
     {
         var tripsStatus = loadingStatus;
+        var tripsLoad = latestLoad;
         loadingStatus = LoadingStatus.Loading;
         StateHasChanged();
         try
         {
             offices = await officesFacade.GetAllOffices(officeQueryParameters);
-            // The trips load first: keep their status, so a failed trip load keeps its reload button.
-            loadingStatus = tripsStatus;
+            // The trips load first: keep their status, so a failed trip load keeps its reload button,
+            // unless a newer reload has set its own meanwhile.
+            if (tripsLoad == latestLoad)
+                loadingStatus = tripsStatus;
         }
         catch (Exception e)
         {
