@@ -65,11 +65,11 @@ public class Reports : ComponentBase
         // over.
         tripsSmallReportQuery.startIndex = request.StartIndex;
         tripsSmallReportQuery.count = request.Count;
-        var c = await tripsFacade.GetAllTripsForSmallReport(tripsSmallReportQuery);
+        var response = await tripsFacade.GetAllTripsForSmallReport(tripsSmallReportQuery);
 
         // The second argument is the total item count the Virtualize component uses to size its
         // scroll area: the number of matching trips.
-        return new ItemsProviderResult<TripReportDto>(c.Items, c.MetaData.TotalCount);
+        return new ItemsProviderResult<TripReportDto>(response.Items, response.MetaData.TotalCount);
     }
 
     private void ToggleFilter()
@@ -136,7 +136,7 @@ public class Reports : ComponentBase
     }
 
     public int SkipValue;
-    async Task Click(Syncfusion.Blazor.Navigations.PagerItemClickEventArgs args)
+    async Task Click(PagerItemClickEventArgs args)
     {
         // Offset of the first row on the clicked page, one-based: page 3 with a page size of 20
         // gives 3*20-20 = 40.
@@ -170,7 +170,7 @@ public class Reports : ComponentBase
         if (e.Value.ToString().ToLower() == "null")
         {
             // Guid.Empty stands for "no office filter" in the query.
-            tripQueryParameters.OfficeId = System.Guid.Empty;
+            tripQueryParameters.OfficeId = Guid.Empty;
         }
         else
         {
@@ -675,7 +675,7 @@ public class Reports : ComponentBase
         builder.OpenComponent<DialogEvents>(0);
         // DialogClose is wired in two DialogEvents blocks, so it can run twice for one close and
         // reload twice.
-        builder.AddAttribute(1, "Closed", EventCallback.Factory.Create<Syncfusion.Blazor.Popups.CloseEventArgs>(this, DialogClose));
+        builder.AddAttribute(1, "Closed", EventCallback.Factory.Create<CloseEventArgs>(this, DialogClose));
         builder.CloseComponent();
 
         builder.OpenComponent<DialogTemplates>(2);
@@ -687,8 +687,8 @@ public class Reports : ComponentBase
         builder.CloseComponent();
 
         builder.OpenComponent<DialogEvents>(6);
-        builder.AddAttribute(7, "OnOpen", EventCallback.Factory.Create<Syncfusion.Blazor.Popups.BeforeOpenEventArgs>(this, DialogOpen));
-        builder.AddAttribute(8, "Closed", EventCallback.Factory.Create<Syncfusion.Blazor.Popups.CloseEventArgs>(this, DialogClose));
+        builder.AddAttribute(7, "OnOpen", EventCallback.Factory.Create<BeforeOpenEventArgs>(this, DialogOpen));
+        builder.AddAttribute(8, "Closed", EventCallback.Factory.Create<CloseEventArgs>(this, DialogClose));
         builder.AddAttribute(9, "OnOverlayModalClick", EventCallback.Factory.Create<OverlayModalClickEventArgs>(this, OverlayClick));
         builder.CloseComponent();
 
@@ -793,20 +793,20 @@ public class Reports : ComponentBase
         builder.AddAttribute(2, "Name", "myInputName");
         builder.AddAttribute(3, "Visible", true);
         builder.AddAttribute(4, "Disabled", false);
-        builder.AddAttribute(5, "PickerAlign", Blazor.PersianDatePicker.Align.Right);
+        builder.AddAttribute(5, "PickerAlign", Align.Right);
         builder.AddAttribute(6, "PickerOffsetTopPositionInPixels", 0d);
         // The date pickers start empty, so TripTimeStampFrom and TripTimeStampTo remain null until
         // picked.
         builder.AddAttribute(7, "InitialValue", false);
-        builder.AddAttribute(8, "CalendarType", Blazor.PersianDatePicker.Calendar.DualModePersian);
-        builder.AddAttribute(9, "DigitType", Blazor.PersianDatePicker.DigitType.English);
+        builder.AddAttribute(8, "CalendarType", Calendar.DualModePersian);
+        builder.AddAttribute(9, "DigitType", DigitType.English);
         // This slash format is what ConvertDate's fixed substring positions depend on; changing it
         // breaks the conversion.
-        builder.AddAttribute(10, "DateFormat", Blazor.PersianDatePicker.DateFormat.yyyy_slash_MM_slash_dd);
+        builder.AddAttribute(10, "DateFormat", DateFormat.yyyy_slash_MM_slash_dd);
         builder.AddAttribute(11, "MinDateSetOnToday", false);
         builder.AddAttribute(12, "CssClass", "blazored-typeahead pe-5 ps-5 ");
         builder.AddAttribute(13, "Style", "text-align: right; ");
-        builder.AddAttribute(14, "Theme", Blazor.PersianDatePicker.PickerTheme.DarkBlue);
+        builder.AddAttribute(14, "Theme", PickerTheme.DarkBlue);
         builder.AddAttribute(15, "Value", value);
         builder.AddAttribute(16, "ValueChanged", EventCallback.Factory.Create<string>(this, setValue));
         builder.AddAttribute(17, "ValueExpression", valueExpression);
