@@ -102,7 +102,7 @@ public class Reports : ComponentBase
             metaData = response.MetaData;
             loadingStatus = LoadingStatus.Successful;
         }
-        catch (Exception e)
+        catch (Exception)
         {
             if (load != latestLoad)
                 return;
@@ -128,7 +128,7 @@ public class Reports : ComponentBase
             if (tripsLoad == latestLoad)
                 loadingStatus = tripsStatus;
         }
-        catch (Exception e)
+        catch (Exception)
         {
             loadingStatus = LoadingStatus.Error;
         }
@@ -316,7 +316,7 @@ public class Reports : ComponentBase
             FullName = c.FullName,
             UserId = c.UserId,
 
-        }).ToList() ?? new List<UserDto>(); ;
+        }).ToList() ?? new List<UserDto>();
 
     }
 
@@ -376,16 +376,8 @@ public class Reports : ComponentBase
         // Empty or blank input means "no date" and yields DateTime.MinValue.
         if (!string.IsNullOrWhiteSpace(persianDate))
         {
-            var newTime = DateConverter.PersianDateToGregorian(Int32.Parse(persianDate.Substring(0, 4)),
+            return DateConverter.PersianDateToGregorian(Int32.Parse(persianDate.Substring(0, 4)),
             Int32.Parse(persianDate.Substring(5, 2)), Int32.Parse(persianDate.Substring(8, 2)));
-            if (newTime != DateTime.MinValue)
-            {
-                return newTime;
-            }
-            else
-            {
-                return DateTime.MinValue;
-            }
         }
         else
             return DateTime.MinValue;
